@@ -887,7 +887,7 @@ public class IapManager : MonoBehaviour, IStoreListener
         {
             if (PlayerInfo.Instance.myData.guideMultiple_IsHave == true)
             {
-                PlayerInfo.Instance.myData.guideMultiple_Level += 5;
+                PlayerInfo.Instance.myData.guideMultiple_Level += gradeFirst;
             }
             else
             {
@@ -896,7 +896,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
             if (PlayerInfo.Instance.myData.guideSingle_IsHave == true)
             {
-                PlayerInfo.Instance.myData.guideSingle_Level += 5;
+                PlayerInfo.Instance.myData.guideSingle_Level += gradeFirst;
             }
             else
             {
@@ -904,7 +904,7 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
             if (PlayerInfo.Instance.myData.iceSlow_IsHave == true)
             {
-                PlayerInfo.Instance.myData.iceSlow_Level += 5;
+                PlayerInfo.Instance.myData.iceSlow_Level += gradeFirst;
             }
             else
             {
@@ -913,7 +913,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
             if (PlayerInfo.Instance.myData.drill_IsHave == true)
             {
-                PlayerInfo.Instance.myData.drill_Level += 5;
+                PlayerInfo.Instance.myData.drill_Level += gradeFirst;
             }
             else
             {
@@ -922,7 +922,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
             if (PlayerInfo.Instance.myData.flyTrap_IsHave == true)
             {
-                PlayerInfo.Instance.myData.flyTrap_Level += 5;
+                PlayerInfo.Instance.myData.flyTrap_Level += gradeFirst;
             }
             else
             {
@@ -930,7 +930,7 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
             if (PlayerInfo.Instance.myData.airExplo_IsHave == true)
             {
-                PlayerInfo.Instance.myData.airExplo_Level += 5;
+                PlayerInfo.Instance.myData.airExplo_Level += gradeFirst;
             }
             else
             {
@@ -938,7 +938,7 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
             if (PlayerInfo.Instance.myData.airDot_IsHave == true)
             {
-                PlayerInfo.Instance.myData.airDot_Level += 5;
+                PlayerInfo.Instance.myData.airDot_Level += gradeFirst;
             }
             else
             {
@@ -946,7 +946,7 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
             if (PlayerInfo.Instance.myData.crowdControl_IsHave == true)
             {
-                PlayerInfo.Instance.myData.crowdControl_Level += 5;
+                PlayerInfo.Instance.myData.crowdControl_Level += gradeFirst;
             }
             else
             {
@@ -954,7 +954,7 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
             if (PlayerInfo.Instance.myData.gravity_IsHave == true)
             {
-                PlayerInfo.Instance.myData.gravity_Level += 5;
+                PlayerInfo.Instance.myData.gravity_Level += gradeFirst;
             }
             else
             {
@@ -973,7 +973,7 @@ public class IapManager : MonoBehaviour, IStoreListener
         {
             if (PlayerInfo.Instance.myData.pass_IsHave == true)
             {
-                PlayerInfo.Instance.myData.pass_Level += 5;
+                PlayerInfo.Instance.myData.pass_Level += gradeSecond;
             }
             else
             {
@@ -982,7 +982,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
             if (PlayerInfo.Instance.myData.smite_IsHave == true)
             {
-                PlayerInfo.Instance.myData.smite_Level += 5;
+                PlayerInfo.Instance.myData.smite_Level += gradeSecond;
             }
             else
             {
@@ -991,7 +991,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
             if (PlayerInfo.Instance.myData.airbomb_IsHave == true)
             {
-                PlayerInfo.Instance.myData.airbomb_Level += 5;
+                PlayerInfo.Instance.myData.airbomb_Level += gradeSecond;
             }
             else
             {
