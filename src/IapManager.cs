@@ -364,7 +364,7 @@ public class IapManager : MonoBehaviour, IStoreListener
 
 
 
-        bool flag = false;
+        bool isChecked = false;
 
         Product product;
 
@@ -472,13 +472,13 @@ public class IapManager : MonoBehaviour, IStoreListener
             }
 
             UIManager.Instance.InAppHelperRefresh();
-            flag = true;
+            isChecked = true;
         }
 
 
 
 
-        return flag;
+        return isChecked;
     }
 
     IEnumerator RestoreCheckDirection()
