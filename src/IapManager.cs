@@ -140,7 +140,7 @@ public class IapManager : MonoBehaviour, IStoreListener
     // 초기화 확인
     private bool IsInitialized()
     {
-        Debug.Log("m_StoreExtensionProvider : " + (m_StoreController != null));
+        Debug.Log("m_StoreController : " + (m_StoreController != null));
         Debug.Log("m_StoreExtensionProvider : " + (m_StoreExtensionProvider != null));
         return m_StoreController != null && m_StoreExtensionProvider != null;
     }
